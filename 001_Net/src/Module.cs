@@ -564,7 +564,7 @@ internal partial class Module
   /// </summary>
   public unsafe static void bjr(ATL.CComBSTR* h, ushort* src)
   {
-    if (!((IntPtr) *(int*) h != (IntPtr) src))
+    if (!((IntPtr) (*(int*) h) != (IntPtr) src))
       return;
     SysFreeString(*(int*) h);
     *(int*) h = (int) src;
@@ -1087,7 +1087,7 @@ internal partial class Module
   /// </summary>
   public unsafe static void boj(ATL.iz* h)
   {
-    if (!((IntPtr) *(int*) h != (IntPtr) h + 4))
+    if (!((IntPtr) (*(int*) h) != (IntPtr) h + 4))
       return;
     Module.bok(h);
   }

@@ -155,7 +155,7 @@ public static unsafe ATL.jd* CharTempBufferConstruct( ATL.jd * h )
 
 	public static unsafe void CharTempBufferFreeHeap( ATL.jd * h )
 	{
-		bol( *((int*)h) );
+		bol( (void*)*((int*)h) );
 	}
 
 	public static unsafe sbyte* CharTempBufferAllocate( ATL.jd * h, uint nElements )
@@ -223,7 +223,7 @@ public static unsafe ATL.je* ByteTempBufferConstruct( ATL.je * h )
 
 	public static unsafe void ByteTempBufferFreeHeap( ATL.je * h )
 	{
-		bol( *((int*)h) );
+		bol( (void*)*((int*)h) );
 	}
 
 	public static unsafe byte* ByteTempBufferAllocate( ATL.je * h, uint nElements )

@@ -30,6 +30,8 @@ public class SaFile
 		// ----------------------------------------
 		unsafe private SaFileShim* m_pFile;
 
+		internal unsafe SaFile( SaFileShim* p ) { m_pFile = p; }
+
 		/// <summary>
 		/// ToString and the Name getter both call azc, so they always return the same text.
 		/// </summary>
@@ -205,6 +207,8 @@ public unsafe class SaUploadDictionary : System.Collections.IEnumerable
 		// ----------------------------------------
 		unsafe private SaUploadDictionaryShim* m_pUploadDictionary;
 
+		internal unsafe SaUploadDictionary( SaUploadDictionaryShim* p ) { m_pUploadDictionary = p; }
+
 		/// <summary>
 		/// Enumeration is served by bvq. This class keeps no cursor of its own.
 		/// </summary>
@@ -251,6 +255,8 @@ public unsafe class SaUploadDictionaryEnum : System.Collections.IEnumerator
 		//	Instance Methods
 		// ----------------------------------------
 		unsafe private SaUploadDictionaryEnumShim* m_pEnum;
+
+		internal unsafe SaUploadDictionaryEnum( SaUploadDictionaryEnumShim* p ) { m_pEnum = p; }
 
 		// ----------------------------------------
 		//	Properties
@@ -479,6 +485,8 @@ public unsafe class SaVariantEnum : System.Collections.IEnumerator
 		//	Instance Methods
 		// ----------------------------------------
 		unsafe private SaVariantEnumShim* m_pEnum;
+
+		internal unsafe SaVariantEnum( SaVariantEnumShim* p ) { m_pEnum = p; }
 
 		// ----------------------------------------
 		//	Properties

@@ -310,7 +310,6 @@ public unsafe int ProgressID
 			}
 		}
 // return the upload contents
-[IndexerName("UploadContents")]
 public unsafe object this[saUploadContentsType Type] 
 		{
 			get
@@ -483,6 +482,7 @@ public unsafe saIsAObjectType  IsA
 		#endregion
 		#region Fields
 		unsafe SaMultiSelectCollectionShim* m_pCollection;
+		internal unsafe SaMultiSelectCollection(SaMultiSelectCollectionShim* p) { m_pCollection = p; }
 		#endregion
 	}
 }
@@ -524,21 +524,21 @@ public unsafe saIsAObjectType  IsA
 	{
 		public CSaRequestDictonaryEnum(System.Collections.IEnumerator pFileEnum)
 		{
-			
+			m_pEnum = pFileEnum;
 		}
 
 		public virtual object Current
 		{
 			get
 			{
-				return null;
+				return m_pEnum.Current;
 			}
 		}
 
 		public virtual bool MoveNext()
 		{
 			bool pvbEnd;
-			pvbEnd = false;
+			pvbEnd = m_pEnum.MoveNext();
 			
 			
 			return pvbEnd;
@@ -546,11 +546,11 @@ public unsafe saIsAObjectType  IsA
 		}
 		public virtual void Reset()
 		{
-		
+			m_pEnum.Reset();
 		
 		}
 
-		private CSaRequestDictonaryEnum m_pEnum;
+		private System.Collections.IEnumerator m_pEnum;
 		
 	}
 
@@ -582,7 +582,7 @@ public unsafe saIsAObjectType  IsA
 		{
 			get
 			{
-				return null;
+				return get_Item(objKey);
 			}
 		}
 
