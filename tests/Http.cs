@@ -38,7 +38,7 @@ namespace RalraRa.Net.Tests
 
 		public static string Field(string name, string value) => "Content-Disposition: form-data; name=\"" + name + "\"\r\n\r\n" + value;
 
-		public static string File(string name, string filename, string content, string type = "text/plain", string disposition = "") =>
+		public static string Part(string name, string filename, string content, string type = "text/plain", string disposition = "") =>
 			"Content-Disposition: form-data; name=\"" + name + "\"; filename=\"" + filename + "\"" + disposition + "\r\nContent-Type: " + type + "\r\n\r\n" + content;
 	}
 }

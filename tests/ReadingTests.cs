@@ -10,8 +10,8 @@ namespace RalraRa.Net.Tests
 		[Fact]
 		public void FormHoldsFieldsFilesAndRepeatedNames()
 		{
-			using (FileUp upl = new FileUp(Upload(Field("first", "Ann"), Field("last", "Lee"), File("doc", "C:\\dir\\a.txt", "hello"),
-				File("none", "", "", "application/octet-stream"), Field("pick", "1"), Field("Pick", "2"), Field("pick", "3"))))
+			using (FileUp upl = new FileUp(Upload(Field("first", "Ann"), Field("last", "Lee"), Part("doc", "C:\\dir\\a.txt", "hello"),
+				Part("none", "", "", "application/octet-stream"), Field("pick", "1"), Field("Pick", "2"), Field("pick", "3"))))
 			{
 				SaUploadDictionary form = upl.Form;
 				Assert.Equal(5, form.Count);
@@ -58,7 +58,7 @@ namespace RalraRa.Net.Tests
 		[Fact]
 		public void BodyKeptInATemporaryFileReadsTheSame()
 		{
-			using (FileUp upl = new FileUp(Upload(Field("a", "x"), File("f", "b.bin", "data"))))
+			using (FileUp upl = new FileUp(Upload(Field("a", "x"), Part("f", "b.bin", "data"))))
 			{
 				upl.UseMemory = false;
 				Assert.Equal("x", upl.Form["a"]);
