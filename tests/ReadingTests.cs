@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using Xunit;
 using static RalraRa.Net.Tests.Http;
@@ -64,6 +66,20 @@ namespace RalraRa.Net.Tests
 				Assert.Equal("x", upl.Form["a"]);
 				Assert.Equal("8D777F385D3DFEC8815D20F7496026DC", ((SaFile)upl.Form["f"]).Checksum);
 			}
+		}
+
+		[Fact]
+		public void RequestDictionaryLooksUpAndWalksItsCollection()
+		{
+			CSaRequestDictionary d = new CSaRequestDictionary(new NameValueCollection { { "Content-Type", "text/plain" }, { "Host", "h" } });
+			Assert.Equal("text/plain", d["content-type"]);
+			IEnumerator e = d._NewEnum;
+			List<object> keys = new List<object>();
+			while (e.MoveNext())
+				keys.Add(e.Current);
+			Assert.Equal(new object[] { "Content-Type", "Host" }, keys);
+			e.Reset();
+			Assert.True(e.MoveNext());
 		}
 
 		[Fact]

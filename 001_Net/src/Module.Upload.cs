@@ -226,9 +226,8 @@ internal partial class Module
 	public static unsafe void SetContentType(FileUpShim* h, string v)
 	{
 		SaFile f = First(h);
-		Part p = Up(h).Parts.Find(x => x.File == f && f != null);
-		if (p != null)
-			p.ContentType = v;
+		if (f != null)
+			Up(h).Parts.Find(p => p.File == f).ContentType = v;
 	}
 
 	public static unsafe string GetMimeVersion(FileUpShim* h) => First(h)?.MimeVersion ?? "";

@@ -38,10 +38,7 @@ namespace RalraRa.Net
 		public bool? PreserveMacBinary;
 		public SaFile File;
 	}
-}
 
-namespace RalraRa.Net
-{
 	// The items of Form, FormEx or a multi-select collection, in order, each with its field name.
 	internal class Items : List<KeyValuePair<string, object>>
 	{
