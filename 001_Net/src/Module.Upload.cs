@@ -60,7 +60,7 @@ internal partial class Module
 		if (keep && u.MaxBytesToCancel != 0 && (ulong)total > u.MaxBytesToCancel)
 			throw new HttpException(413, "The upload of " + total + " bytes exceeds MaxBytesToCancel (" + u.MaxBytesToCancel + " bytes).");
 		Stream to = !keep ? Stream.Null : u.UseMemory ? (Stream)new MemoryStream()
-			: new FileStream(u.BodyFile = System.IO.Path.GetTempFileName(), FileMode.Create, FileAccess.ReadWrite);
+			: new FileStream(u.BodyFile = Path.GetTempFileName(), FileMode.Create, FileAccess.ReadWrite);
 		if (keep)
 			u.Body = to;
 		SaStream s = new SaStream(u.Context.Request);
