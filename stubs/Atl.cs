@@ -88,7 +88,7 @@ internal partial class Module
 	public static unsafe int bep(ATL.CComBSTR* h, int bstr)
 	{
 		SysFreeString(*(int*)h);
-		*(int*)h = bstr == 0 ? 0 : SysAllocStringByteLen((sbyte*)bstr, SysStringByteLen((ushort*)bstr));
+		*(int*)h = bcd((ATL.CComBSTR*)&bstr);
 		return *(int*)h == 0 && bstr != 0 ? -2147024882 : 0;
 	}
 
