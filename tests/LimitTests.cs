@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
@@ -19,6 +20,10 @@ namespace RalraRa.Net.Tests
 				Assert.Equal(3UL, f.TotalBytes);
 				Assert.Equal(3UL, f.MaxBytes);
 				Assert.Equal("x", upl.Form["after"]);
+				f.MaxBytes = 2;
+				upl.Path = Path.GetTempPath();
+				f.SaveAs(System.Guid.NewGuid() + ".txt");
+				Assert.Equal("ab", File.ReadAllText(f.ServerName));
 			}
 			using (FileUp upl = new FileUp(Upload(Part("f", "a.txt", "abcdef"))))
 			{

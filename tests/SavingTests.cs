@@ -10,10 +10,11 @@ namespace RalraRa.Net.Tests
 		static string NewFolder() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
 
 		[Fact]
-		public void SaveWritesEveryFileUnderItsName()
+		public void SaveWritesEveryFileUnderItsNameAndSaveRecursiveThoseOfCollections()
 		{
 			string dir = NewFolder();
-			using (FileUp upl = new FileUp(Upload(Field("t", "x"), Part("a", "C:\\in\\one.txt", "first"), Part("b", "two.bin", "second"), Part("c", "", ""))))
+			using (FileUp upl = new FileUp(Upload(Field("t", "x"), Part("a", "C:\\in\\one.txt", "first"), Part("b", "two.bin", "second"), Part("c", "", ""),
+				Part("p", "p1.txt", "1"), Part("p", "p2.txt", "2"))))
 			{
 				upl.Path = dir;
 				upl.Save();
@@ -21,6 +22,9 @@ namespace RalraRa.Net.Tests
 				Assert.Equal(Path.Combine(dir, "two.bin"), ((SaFile)upl.Form["b"]).ServerName);
 				Assert.Equal("second", File.ReadAllText(((SaFile)upl.Form["b"]).ServerName));
 				Assert.Equal(2, Directory.GetFiles(dir).Length);
+				upl.SaveRecursive();
+				Assert.Equal("2", File.ReadAllText(Path.Combine(dir, "p2.txt")));
+				Assert.Equal(4, Directory.GetFiles(dir).Length);
 			}
 		}
 
