@@ -7,8 +7,6 @@ namespace RalraRa.Net.Tests
 {
 	public class SavingTests
 	{
-		static string NewFolder() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
-
 		[Fact]
 		public void SaveWritesEveryFileUnderItsNameAndSaveRecursiveThoseOfCollections()
 		{

@@ -221,14 +221,9 @@ internal partial class Module
 
 	public static unsafe string GetContentTransferEncoding(FileUpShim* h) => First(h)?.ContentTransferEncoding ?? "";
 
-	public static unsafe string GetContentType(FileUpShim* h) => First(h)?.ContentType ?? "";
+	public static unsafe string GetContentType(FileUpShim* h) => Up(h).ContentType ?? First(h)?.ContentType ?? "";
 
-	public static unsafe void SetContentType(FileUpShim* h, string v)
-	{
-		SaFile f = First(h);
-		if (f != null)
-			Up(h).Parts.Find(p => p.File == f).ContentType = v;
-	}
+	public static unsafe void SetContentType(FileUpShim* h, string v) => Up(h).ContentType = v;
 
 	public static unsafe string GetMimeVersion(FileUpShim* h) => First(h)?.MimeVersion ?? "";
 

@@ -269,17 +269,16 @@ internal partial class Module
   }
 
   /// <summary>
-  /// Streams one column of each row to the response in nBufferSize chunks. The read offset num1 is
-  /// declared outside the row loop, so it is not reset between rows.
+  /// Streams one column of each row to the response in nBufferSize chunks.
   /// </summary>
   public unsafe static void bfw(FileUpShim* h, IDataReader pReader, int nBlobColumn, int nBufferSize, HttpContext pHttpCtxt)
   {
-    int num1 = 0;
     byte[] numArray = new byte[nBufferSize];
     numArray.Initialize();
     byte[] Buffer = numArray;
     while (pReader.Read())
     {
+      int num1 = 0;
       int num2 = 0;
       do
       {

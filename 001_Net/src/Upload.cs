@@ -12,6 +12,8 @@ namespace RalraRa.Net
 		public string Path;
 		public ulong MaxBytes, MaxBytesToCancel;
 		public int ProgressID, CodePage, BufferSize = 16384, PerConnectionBandwidthLimit, PerServerBandwidthLimit;
+		// FileUp.ContentType's set value, the type TransferFile sends.
+		public string ContentType;
 		public bool UseMemory = true, UseIE5Fix, OverWriteFiles = true, CreateNewFile, UseDateLastModified, PreserveMacBinary;
 
 		// Set once the request body has been read: the body, kept in memory or in the temporary

@@ -114,7 +114,7 @@ public unsafe void TransferFile ( string inFilename , double StartPoint , double
 			}
 
 
-			Module.TransferFile(m_pUplDictionary,inFilename,StartPoint,EndPoint,SendRangeHeader);
+			Module.TransferFile(m_pUplDictionary,m_pHttpCtxt,inFilename,StartPoint,EndPoint,SendRangeHeader);
 		}
 ///<summary>
 /// Function which transfers the file to the client.
