@@ -41,6 +41,10 @@ namespace RalraRa.Net.Tests
 				Assert.False(r.Headers.ContainsKey("Content-Range"));
 				Assert.Equal("0123456789", Sent(r));
 			}
+			// The written count is optional, as in IStream::Write.
+			MemoryStream ms = new MemoryStream();
+			new SaStream(ms).Write(Bytes.GetBytes("abc"), 2, IntPtr.Zero);
+			Assert.Equal("ab", Bytes.GetString(ms.ToArray()));
 		}
 
 		[Fact]

@@ -464,14 +464,14 @@ public unsafe System.IntPtr get ()
 			m_stream.Write(pv, 0, cb);
 			// Flushing after every call pushes each chunk on before Write returns.
 			m_stream.Flush();
-			// pcbWritten is dereferenced without a check and must point to writable memory. The
-			// reported count is always cb, because Stream.Write either writes everything or
-			// throws.
+			// pcbWritten is optional, as in IStream::Write. The reported count is always cb,
+			// because Stream.Write either writes everything or throws.
 			int* p;
 		
 			// Set byte count that we wrote before exiting.
 			p = (int*)pcbWritten.ToPointer();
-			*p = cb;
+			if (p != null)
+				*p = cb;
 		}
 
 	}
