@@ -51,9 +51,9 @@ internal partial class Module
 			SaStream s = new SaStream(pHttpCtxt.Response);
 			byte[] buf = new byte[u.BufferSize];
 			fs.Position = a;
-			int n, w;
+			int n;
 			for (long left = b - a + 1; left > 0 && (n = fs.Read(buf, 0, (int)Math.Min(left, buf.Length))) > 0; left -= n)
-				s.Write(buf, n, (IntPtr)(&w));
+				s.Write(buf, n, IntPtr.Zero);
 		}
 	}
 
