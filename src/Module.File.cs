@@ -55,71 +55,71 @@ internal partial class Module
 		SaveTo(p, f, false);
 	}
 
-	public static unsafe string azc(SaFileShim* h) => P(h).SaveName ?? bag(h);
+	public static unsafe string GetName(SaFileShim* h) => P(h).SaveName ?? GetShortFilename(h);
 
-	public static unsafe void azf(SaFileShim* h, string v) => P(h).SaveName = v;
+	public static unsafe void SetName(SaFileShim* h, string v) => P(h).SaveName = v;
 
-	public static unsafe void azg(SaFileShim* h, string Name) => SaveTo(P(h), Name, true);
+	public static unsafe void Create(SaFileShim* h, string Name) => SaveTo(P(h), Name, true);
 
-	public static unsafe string azh(SaFileShim* h)
+	public static unsafe string CreateTemp(SaFileShim* h)
 	{
 		string f = Path.GetTempFileName();
 		WriteTo(P(h), f, FileMode.Create);
 		return f;
 	}
 
-	public static unsafe string azi(SaFileShim* h) => PathOf(P(h));
+	public static unsafe string GetPath(SaFileShim* h) => PathOf(P(h));
 
-	public static unsafe void azj(SaFileShim* h, string v) => P(h).Path = v;
+	public static unsafe void SetPath(SaFileShim* h, string v) => P(h).Path = v;
 
-	public static unsafe void azk(SaFileShim* h, string inFilename) => SaveTo(P(h), inFilename, false);
+	public static unsafe void SaveAs(SaFileShim* h, string inFilename) => SaveTo(P(h), inFilename, false);
 
-	public static unsafe ulong azl(SaFileShim* h) => P(h).MaxBytes;
+	public static unsafe ulong GetMaxBytes(SaFileShim* h) => P(h).MaxBytes;
 
-	public static unsafe void azm(SaFileShim* h, ulong v) => P(h).MaxBytes = v;
+	public static unsafe void SetMaxBytes(SaFileShim* h, ulong v) => P(h).MaxBytes = v;
 
-	public static unsafe ulong azn(SaFileShim* h) => (ulong)P(h).Length;
+	public static unsafe ulong GetTotalBytes(SaFileShim* h) => (ulong)P(h).Length;
 
-	public static unsafe string aze(SaFileShim* h)
+	public static unsafe string GetChecksum(SaFileShim* h)
 	{
 		using (MD5 md5 = MD5.Create())
 			return BitConverter.ToString(md5.ComputeHash(Bytes(P(h)))).Replace("-", "");
 	}
 
-	public static unsafe string azo(SaFileShim* h) => P(h).ContentDisposition;
+	public static unsafe string GetContentDisposition(SaFileShim* h) => P(h).ContentDisposition;
 
-	public static unsafe string azp(SaFileShim* h) => P(h).FileName ?? "";
+	public static unsafe string GetUserFilename(SaFileShim* h) => P(h).FileName ?? "";
 
-	public static unsafe string azq(SaFileShim* h) => P(h).ContentTransferEncoding;
+	public static unsafe string GetContentTransferEncoding(SaFileShim* h) => P(h).ContentTransferEncoding;
 
-	public static unsafe string azr(SaFileShim* h) => P(h).ContentType;
+	public static unsafe string GetContentType(SaFileShim* h) => P(h).ContentType;
 
-	public static unsafe string azs(SaFileShim* h) => P(h).MimeVersion;
-
-	[return: MarshalAs(UnmanagedType.U1)]
-	public static unsafe bool azt(SaFileShim* h) => P(h).Length == 0;
-
-	public static unsafe void azu(SaFileShim* h) => File.Delete(P(h).ServerName);
-
-	public static unsafe void azu(SaFileShim* h, object varFilename) => File.Delete(Path.Combine(PathOf(P(h)), Convert.ToString(varFilename)));
-
-	public static unsafe string azw(SaFileShim* h) => P(h).ServerName;
-
-	public static unsafe saIsAObjectType azy(SaFileShim* h) => saIsAObjectType.SAFileTX;
-
-	public static unsafe void azz(SaFileShim* h, string inFilename) => SaveInVirtual(P(h), inFilename);
-
-	public static unsafe void baa(SaFileShim* h) => SaveTo(P(h), azc(h), false);
+	public static unsafe string GetMimeVersion(SaFileShim* h) => P(h).MimeVersion;
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	public static unsafe bool bae(SaFileShim* h) => P(h).PreserveMacBinary ?? P(h).Upload.PreserveMacBinary;
+	public static unsafe bool GetIsEmpty(SaFileShim* h) => P(h).Length == 0;
 
-	public static unsafe void baf(SaFileShim* h, [MarshalAs(UnmanagedType.U1)] bool v) => P(h).PreserveMacBinary = v;
+	public static unsafe void Delete(SaFileShim* h) => File.Delete(P(h).ServerName);
+
+	public static unsafe void Delete(SaFileShim* h, object varFilename) => File.Delete(Path.Combine(PathOf(P(h)), Convert.ToString(varFilename)));
+
+	public static unsafe string GetServerName(SaFileShim* h) => P(h).ServerName;
+
+	public static unsafe saIsAObjectType GetIsA(SaFileShim* h) => saIsAObjectType.SAFileTX;
+
+	public static unsafe void SaveInVirtual(SaFileShim* h, string inFilename) => SaveInVirtual(P(h), inFilename);
+
+	public static unsafe void Save(SaFileShim* h) => SaveTo(P(h), GetName(h), false);
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	public static unsafe bool GetPreserveMacBinary(SaFileShim* h) => P(h).PreserveMacBinary ?? P(h).Upload.PreserveMacBinary;
+
+	public static unsafe void SetPreserveMacBinary(SaFileShim* h, [MarshalAs(UnmanagedType.U1)] bool v) => P(h).PreserveMacBinary = v;
 
 	// What follows the last \, / or : of the filename the client sent.
-	public static unsafe string bag(SaFileShim* h)
+	public static unsafe string GetShortFilename(SaFileShim* h)
 	{
-		string f = azp(h);
+		string f = GetUserFilename(h);
 		fixed (char* c = f)
 			return f.Substring((int)GetFileNameOffset((ushort*)c));
 	}

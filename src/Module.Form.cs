@@ -23,11 +23,11 @@ internal partial class Module
 
 	static unsafe void FreeHandle(void* h) => GCHandle.FromIntPtr(*(IntPtr*)h).Free();
 
-	public static unsafe void bvm(SaUploadDictionaryShim* h) => FreeHandle(h);
+	public static unsafe void UploadDictionaryDestroy(SaUploadDictionaryShim* h) => FreeHandle(h);
 
-	public static unsafe void bda(SaUploadDictionaryEnumShim* h) => FreeHandle(h);
+	public static unsafe void UploadDictionaryEnumDestroy(SaUploadDictionaryEnumShim* h) => FreeHandle(h);
 
-	public static unsafe void bds(SaMultiSelectCollectionShim* h) => FreeHandle(h);
+	public static unsafe void MultiSelectDestroy(SaMultiSelectCollectionShim* h) => FreeHandle(h);
 
 	// Frees what a VARIANT made by GetNativeVariantForObject holds, and leaves it empty.
 	public static unsafe void ClearVariant(void* v)
@@ -56,8 +56,8 @@ internal partial class Module
 		}
 		foreach (Items it in named)
 			form.Add(new KeyValuePair<string, object>(it[0].Key, it.Count == 1 ? it[0].Value : new SaMultiSelectCollection(
-				NewShim<SaMultiSelectCollectionShim>(u, it, p => bdx((SaMultiSelectCollectionShim*)p, 1U)))));
-		return new SaUploadDictionary(NewShim<SaUploadDictionaryShim>(u, form, p => bcy((SaUploadDictionaryShim*)p, 1U)));
+				NewShim<SaMultiSelectCollectionShim>(u, it, p => MultiSelectDelete((SaMultiSelectCollectionShim*)p, 1U)))));
+		return new SaUploadDictionary(NewShim<SaUploadDictionaryShim>(u, form, p => UploadDictionaryDelete((SaUploadDictionaryShim*)p, 1U)));
 	}
 
 	static unsafe SaFile FileOf(Part p)
@@ -81,28 +81,28 @@ internal partial class Module
 		return i >= 0 && i < items.Count ? items[i].Value : null;
 	}
 
-	public static unsafe object bvn(SaUploadDictionaryShim* h, object Var) => Lookup((Items)Target(h), Var);
+	public static unsafe object UploadDictionaryGetItem(SaUploadDictionaryShim* h, object Var) => Lookup((Items)Target(h), Var);
 
-	public static unsafe int bvo(SaUploadDictionaryShim* h) => ((Items)Target(h)).Count;
+	public static unsafe int UploadDictionaryGetCount(SaUploadDictionaryShim* h) => ((Items)Target(h)).Count;
 
-	public static unsafe object bvp(SaUploadDictionaryShim* h, object VarKey) => bvn(h, VarKey);
+	public static unsafe object UploadDictionaryGetKey(SaUploadDictionaryShim* h, object VarKey) => UploadDictionaryGetItem(h, VarKey);
 
-	public static unsafe IEnumerator bvq(SaUploadDictionaryShim* h)
+	public static unsafe IEnumerator UploadDictionaryGetEnumerator(SaUploadDictionaryShim* h)
 	{
 		Items it = (Items)Target(h);
-		SaUploadDictionaryEnumShim* e = NewShim<SaUploadDictionaryEnumShim>(it.Upload, it, p => bdc((SaUploadDictionaryEnumShim*)p, 1U));
+		SaUploadDictionaryEnumShim* e = NewShim<SaUploadDictionaryEnumShim>(it.Upload, it, p => UploadDictionaryEnumDelete((SaUploadDictionaryEnumShim*)p, 1U));
 		e->m_nPos = -1;
 		return new SaUploadDictionaryEnum(e);
 	}
 
-	public static unsafe object bvr(SaUploadDictionaryEnumShim* h)
+	public static unsafe object UploadDictionaryEnumGetCurrent(SaUploadDictionaryEnumShim* h)
 	{
 		Items it = (Items)Target(h);
 		return h->m_nPos >= 0 && h->m_nPos < it.Count ? it[h->m_nPos].Key : null;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	public static unsafe bool bvs(SaUploadDictionaryEnumShim* h)
+	public static unsafe bool UploadDictionaryEnumMoveNext(SaUploadDictionaryEnumShim* h)
 	{
 		int n = ((Items)Target(h)).Count;
 		if (h->m_nPos < n)
@@ -110,7 +110,7 @@ internal partial class Module
 		return h->m_nPos < n;
 	}
 
-	public static unsafe void bvt(SaUploadDictionaryEnumShim* h) => h->m_nPos = -1;
+	public static unsafe void UploadDictionaryEnumReset(SaUploadDictionaryEnumShim* h) => h->m_nPos = -1;
 
 	public static unsafe IEnumerator MultiSelectGetEnumerator(SaMultiSelectCollectionShim* h)
 	{
@@ -131,9 +131,10 @@ internal partial class Module
 
 	public static unsafe saIsAObjectType MultiSelectGetIsA(SaMultiSelectCollectionShim* h) => saIsAObjectType.SAMultiSelectTX;
 
-	// Steps to the next item and stores it in the shim's VARIANT, which bde reads.
+	// Steps to the next item and stores it in the shim's VARIANT, which VariantEnumGetCurrent
+	// reads.
 	[return: MarshalAs(UnmanagedType.U1)]
-	public static unsafe bool bdf(SaVariantEnumShim* h)
+	public static unsafe bool VariantEnumMoveNext(SaVariantEnumShim* h)
 	{
 		Items it = (Items)Target(h);
 		ClearVariant(h->m_Variant);
@@ -145,7 +146,7 @@ internal partial class Module
 		return true;
 	}
 
-	public static unsafe void bdg(SaVariantEnumShim* h)
+	public static unsafe void VariantEnumReset(SaVariantEnumShim* h)
 	{
 		ClearVariant(h->m_Variant);
 		h->m_nPos = -1;

@@ -19,7 +19,7 @@ internal partial class Module
 		return Contents(u, Range(u.Body, 0, u.Body.Length), Type);
 	}
 
-	public static unsafe object bad(SaFileShim* h, saUploadContentsType Type) => Contents(P(h).Upload, Bytes(P(h)), Type);
+	public static unsafe object GetUploadContents(SaFileShim* h, saUploadContentsType Type) => Contents(P(h).Upload, Bytes(P(h)), Type);
 
 	// Writes the whole request body, as for a plain POST or PUT of a file.
 	public static unsafe void SaveBinaryAs(FileUpShim* h, string inFilename)
@@ -30,7 +30,7 @@ internal partial class Module
 	}
 
 	public static unsafe void TransferBlob(FileUpShim* h, object pVal, int nBlobColumn, int nBufferSize, HttpContext pHttpCtxt) =>
-		bfw(h, (IDataReader)pVal, nBlobColumn, nBufferSize, pHttpCtxt);
+		TransferBlobColumn(h, (IDataReader)pVal, nBlobColumn, nBufferSize, pHttpCtxt);
 
 	// Sends the bytes from StartPoint to EndPoint of the file (-1: its start or end), with the
 	// set ContentType; a part of the file goes as 206 Partial Content when SendRangeHeader.
@@ -63,10 +63,10 @@ internal partial class Module
 
 	public static unsafe void SaveAsBlob(FileUpShim* h, object pVal) => First(h).SaveAsBlob(pVal);
 
-	public static unsafe object azv(SaFileShim* h) => Bytes(P(h));
+	public static unsafe object SaveAsBlob(SaFileShim* h) => Bytes(P(h));
 
 	// pVal is an IDataParameter of any provider.
-	public static unsafe void azv(SaFileShim* h, object pVal)
+	public static unsafe void SaveAsBlob(SaFileShim* h, object pVal)
 	{
 		IDataParameter d = (IDataParameter)pVal;
 		d.DbType = DbType.Binary;
@@ -74,9 +74,9 @@ internal partial class Module
 	}
 
 	// OutParam is the command's to fill; the caller reads it afterwards.
-	public static unsafe void azv(SaFileShim* h, SqlCommand SqlCmd, SqlParameter InParam, SqlParameter OutParam)
+	public static unsafe void SaveAsBlob(SaFileShim* h, SqlCommand SqlCmd, SqlParameter InParam, SqlParameter OutParam)
 	{
-		azv(h, InParam);
+		SaveAsBlob(h, InParam);
 		SqlCmd.ExecuteNonQuery();
 	}
 }

@@ -20,7 +20,7 @@ internal partial class Module
 	}
 
 	// Frees every shim the upload handed out, its body and temporary file, then its own handle.
-	public static unsafe void bfd(FileUpShim* h)
+	public static unsafe void FileUpDestroy(FileUpShim* h)
 	{
 		Upload u = Up(h);
 		for (int i = u.Frees.Count - 1; i >= 0; i--)

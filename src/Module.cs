@@ -60,9 +60,9 @@ internal partial class Module
   /// and 1 also deletes. h is returned either way and must not be dereferenced after a delete. The
   /// other functions taking (h, uint p) follow the same rule.
   /// </summary>
-  public unsafe static void* bcy(SaUploadDictionaryShim* h, uint p)
+  public unsafe static void* UploadDictionaryDelete(SaUploadDictionaryShim* h, uint p)
   {
-    Module.bvm(h);
+    Module.UploadDictionaryDestroy(h);
     if (((int) p & 1) != 0)
       delete((void*) h);
     SaUploadDictionaryShim* uploadDictionaryShimPtr = h;
@@ -71,9 +71,9 @@ internal partial class Module
 
   public unsafe static void bdb(ATL.fh* h) => Module.bea((ATL.fk*) h);
 
-  public unsafe static void* bdc(SaUploadDictionaryEnumShim* h, uint p)
+  public unsafe static void* UploadDictionaryEnumDelete(SaUploadDictionaryEnumShim* h, uint p)
   {
-    Module.bda(h);
+    Module.UploadDictionaryEnumDestroy(h);
     if (((int) p & 1) != 0)
       delete((void*) h);
     SaUploadDictionaryEnumShim* dictionaryEnumShimPtr = h;
@@ -84,7 +84,7 @@ internal partial class Module
   /// Converts the VARIANT stored at offset 8 into a managed object. The native VARIANT stays held
   /// by the shim.
   /// </summary>
-  public unsafe static object bde(SaVariantEnumShim* h)
+  public unsafe static object VariantEnumGetCurrent(SaVariantEnumShim* h)
   {
     IntPtr pVar;
     pVar = new IntPtr((void*) ((IntPtr) h + 8));
@@ -130,9 +130,9 @@ internal partial class Module
 
   public unsafe static void bdr(ATL.fj* h) => Module.beh((ATL.fl*) h);
 
-  public unsafe static void* bdx(SaMultiSelectCollectionShim* h, uint p)
+  public unsafe static void* MultiSelectDelete(SaMultiSelectCollectionShim* h, uint p)
   {
-    Module.bds(h);
+    Module.MultiSelectDestroy(h);
     if (((int) p & 1) != 0)
       delete((void*) h);
     SaMultiSelectCollectionShim* selectCollectionShimPtr = h;
@@ -271,7 +271,7 @@ internal partial class Module
   /// <summary>
   /// Streams one column of each row to the response in nBufferSize chunks.
   /// </summary>
-  public unsafe static void bfw(FileUpShim* h, IDataReader pReader, int nBlobColumn, int nBufferSize, HttpContext pHttpCtxt)
+  public unsafe static void TransferBlobColumn(FileUpShim* h, IDataReader pReader, int nBlobColumn, int nBufferSize, HttpContext pHttpCtxt)
   {
     byte[] numArray = new byte[nBufferSize];
     numArray.Initialize();
@@ -300,9 +300,9 @@ internal partial class Module
     }
   }
 
-  public unsafe static void* bho(FileUpShim* h, uint p)
+  public unsafe static void* FileUpDelete(FileUpShim* h, uint p)
   {
-    Module.bfd(h);
+    Module.FileUpDestroy(h);
     if (((int) p & 1) != 0)
       delete((void*) h);
     FileUpShim* fileUpShimPtr = h;

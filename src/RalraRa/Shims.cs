@@ -31,7 +31,7 @@ namespace RalraRa
 		public IntPtr m_hItems;
 	}
 
-	// bde reads the current item as a VARIANT at byte offset 8.
+	// VariantEnumGetCurrent reads the current item as a VARIANT at byte offset 8.
 	[StructLayout(LayoutKind.Explicit)]
 	public unsafe struct SaVariantEnumShim
 	{

@@ -14,7 +14,7 @@ namespace RalraRa.Net
 		{
 			if (m_pUplDictionary == null)
 				return;
-			Module.bho(m_pUplDictionary, 1U);
+			Module.FileUpDelete(m_pUplDictionary, 1U);
 			m_pUplDictionary = null;
 		}
 	}

@@ -33,11 +33,11 @@ public class SaFile
 		internal unsafe SaFile( SaFileShim* p ) { m_pFile = p; }
 
 		/// <summary>
-		/// ToString and the Name getter both call azc, so they always return the same text.
+		/// ToString and the Name getter both call Module.GetName, so they always return the same text.
 		/// </summary>
 		public override unsafe String ToString()
 		{
-			return Module.azc(m_pFile);
+			return Module.GetName(m_pFile);
 		}
 
 		// ----------------------------------------
@@ -45,8 +45,8 @@ public class SaFile
 		// ----------------------------------------
 		public unsafe String Name
 		{
-			get { return Module.azc( m_pFile ); }
-			set { Module.azf( m_pFile, value ); }
+			get { return Module.GetName( m_pFile ); }
+			set { Module.SetName( m_pFile, value ); }
 		}
 
 		// ----------------------------------------
@@ -54,64 +54,64 @@ public class SaFile
 		// ----------------------------------------
 		public unsafe void Create( string Name )
 		{
-			Module.azg( m_pFile, Name );
+			Module.Create( m_pFile, Name );
 		}
 
 		public unsafe String CreateTemp()
 		{
-			return Module.azh( m_pFile );
+			return Module.CreateTemp( m_pFile );
 		}
 
 		public unsafe String Path
 		{
-			get { return Module.azi( m_pFile ); }
-			set { Module.azj( m_pFile, value ); }
+			get { return Module.GetPath( m_pFile ); }
+			set { Module.SetPath( m_pFile, value ); }
 		}
 
 		public unsafe void SaveAs( string inFilename )
 		{
-			Module.azk( m_pFile, inFilename );
+			Module.SaveAs( m_pFile, inFilename );
 		}
 
 		public unsafe ulong MaxBytes
 		{
-			get { return Module.azl( m_pFile ); }
-			set { Module.azm( m_pFile, value ); }
+			get { return Module.GetMaxBytes( m_pFile ); }
+			set { Module.SetMaxBytes( m_pFile, value ); }
 		}
 
 		public unsafe ulong TotalBytes
 		{
-			get { return Module.azn( m_pFile ); }
+			get { return Module.GetTotalBytes( m_pFile ); }
 		}
 
 		public unsafe String Checksum
 		{
-			get { return Module.aze( m_pFile ); }
+			get { return Module.GetChecksum( m_pFile ); }
 		}
 
 		public unsafe String ContentDisposition
 		{
-			get { return Module.azo( m_pFile ); }
+			get { return Module.GetContentDisposition( m_pFile ); }
 		}
 
 		public unsafe String UserFilename
 		{
-			get { return Module.azp( m_pFile ); }
+			get { return Module.GetUserFilename( m_pFile ); }
 		}
 
 		public unsafe String ContentTransferEncoding
 		{
-			get { return Module.azq( m_pFile ); }
+			get { return Module.GetContentTransferEncoding( m_pFile ); }
 		}
 
 		public unsafe String ContentType
 		{
-			get { return Module.azr( m_pFile ); }
+			get { return Module.GetContentType( m_pFile ); }
 		}
 
 		public unsafe String MimeVersion
 		{
-			get { return Module.azs( m_pFile ); }
+			get { return Module.GetMimeVersion( m_pFile ); }
 		}
 
 		public unsafe bool IsEmpty
@@ -119,59 +119,59 @@ public class SaFile
 			// The result is marshalled as a single byte, as are PreserveMacBinary and both
 			// MoveNext methods.
 			[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-get { return Module.azt( m_pFile ); }
+get { return Module.GetIsEmpty( m_pFile ); }
 		}
 
 		public unsafe void Delete()
 		{
-			Module.azu( m_pFile );
+			Module.Delete( m_pFile );
 		}
 
 /// <summary>
-/// Both Delete overloads go through azu. This one also passes varFilename.
+/// Both Delete overloads go through Module.Delete. This one also passes varFilename.
 /// </summary>
 public unsafe void Delete( Object varFilename )
 		{
-			Module.azu( m_pFile, varFilename );
+			Module.Delete( m_pFile, varFilename );
 		}
 
 		/// <summary>
-		/// All three SaveAsBlob overloads go through azv and differ only in the arguments they pass
-		/// on.
+		/// All three SaveAsBlob overloads go through Module.SaveAsBlob and differ only in the arguments
+		/// they pass on.
 		/// </summary>
 		public unsafe void SaveAsBlob( System.Data.SqlClient.SqlCommand SqlCmd, System.Data.SqlClient.SqlParameter InParam, System.Data.SqlClient.SqlParameter OutParam )
 		{
-			Module.azv( m_pFile, SqlCmd, InParam, OutParam);
+			Module.SaveAsBlob( m_pFile, SqlCmd, InParam, OutParam);
 		}
 
 		public unsafe Object SaveAsBlob()
 		{
-			return Module.azv( m_pFile );
+			return Module.SaveAsBlob( m_pFile );
 		}
 
 public unsafe void SaveAsBlob( Object pVal )
 		{
-			Module.azv( m_pFile, pVal );
+			Module.SaveAsBlob( m_pFile, pVal );
 		}
 
 		public unsafe String ServerName
 		{
-			get { return Module.azw( m_pFile ); }
+			get { return Module.GetServerName( m_pFile ); }
 		}
 
 		public unsafe saIsAObjectType IsA
 		{
-			get { return Module.azy( m_pFile ); }
+			get { return Module.GetIsA( m_pFile ); }
 		}
 
 		public unsafe void SaveInVirtual(string inFilename)
 		{
-			Module.azz( m_pFile, inFilename );
+			Module.SaveInVirtual( m_pFile, inFilename );
 		}
 
 		public unsafe void Save()
 		{
-			Module.baa( m_pFile );
+			Module.Save( m_pFile );
 		}
 
 		/// <summary>
@@ -181,21 +181,21 @@ public unsafe void SaveAsBlob( Object pVal )
 		[System.Runtime.CompilerServices.IndexerName("UploadContents")]
 public unsafe Object this[ saUploadContentsType Type ]
 		{
-			get { return Module.bad( m_pFile, Type ); }
+			get { return Module.GetUploadContents( m_pFile, Type ); }
 		}
 
 		public unsafe bool PreserveMacBinary
 		{
 			[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-get { return Module.bae( m_pFile ); }
+get { return Module.GetPreserveMacBinary( m_pFile ); }
 			// The setter's value is also marshalled as one byte, matching the getter.
 			[param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-set { Module.baf( m_pFile, value ); }
+set { Module.SetPreserveMacBinary( m_pFile, value ); }
 		}
 
 		public unsafe String ShortFilename
 		{
-			get { return Module.bag( m_pFile ); }
+			get { return Module.GetShortFilename( m_pFile ); }
 		}
 	}
 
@@ -210,21 +210,22 @@ public unsafe class SaUploadDictionary : System.Collections.IEnumerable
 		internal unsafe SaUploadDictionary( SaUploadDictionaryShim* p ) { m_pUploadDictionary = p; }
 
 		/// <summary>
-		/// Enumeration is served by bvq. This class keeps no cursor of its own.
+		/// Enumeration is served by Module.UploadDictionaryGetEnumerator. This class keeps no cursor of
+		/// its own.
 		/// </summary>
 		public unsafe virtual System.Collections.IEnumerator GetEnumerator()
 		{
-			return Module.bvq( m_pUploadDictionary );
+			return Module.UploadDictionaryGetEnumerator( m_pUploadDictionary );
 		}
 
 		/// <summary>
-		/// get_Item looks up through bvn, while the Key indexer below uses bvp. The two lookups are
-		/// separate calls and need not agree.
+		/// get_Item looks up through Module.UploadDictionaryGetItem, while the Key indexer below uses
+		/// UploadDictionaryGetKey. The two lookups are separate calls and need not agree.
 		/// </summary>
 		[System.Runtime.CompilerServices.SpecialName()]
 public unsafe Object get_Item( Object Var )
 		{
-			return Module.bvn( m_pUploadDictionary, Var );
+			return Module.UploadDictionaryGetItem( m_pUploadDictionary, Var );
 		}
 
 		// ----------------------------------------
@@ -232,7 +233,7 @@ public unsafe Object get_Item( Object Var )
 		// ----------------------------------------
 		public unsafe int Count
 		{
-			get { return Module.bvo( m_pUploadDictionary ); }
+			get { return Module.UploadDictionaryGetCount( m_pUploadDictionary ); }
 		}
 
 		/// <summary>
@@ -242,12 +243,13 @@ public unsafe Object get_Item( Object Var )
 		[System.Runtime.CompilerServices.IndexerName("Key")]
 public unsafe Object this[ Object VarKey ]
 		{
-			get { return Module.bvp( m_pUploadDictionary, VarKey ); }
+			get { return Module.UploadDictionaryGetKey( m_pUploadDictionary, VarKey ); }
 		}
 	}
 
 /// <summary>
-/// Current, MoveNext and Reset all forward m_pEnum to bvr, bvs and bvt.
+/// Current, MoveNext and Reset all forward m_pEnum to Module.UploadDictionaryEnumGetCurrent,
+/// UploadDictionaryEnumMoveNext and UploadDictionaryEnumReset.
 /// </summary>
 public unsafe class SaUploadDictionaryEnum : System.Collections.IEnumerator
 	{
@@ -263,7 +265,7 @@ public unsafe class SaUploadDictionaryEnum : System.Collections.IEnumerator
 		// ----------------------------------------
 		public unsafe virtual Object Current
 		{
-			get { return Module.bvr( m_pEnum ); }
+			get { return Module.UploadDictionaryEnumGetCurrent( m_pEnum ); }
 		}
 
 		// ----------------------------------------
@@ -272,12 +274,12 @@ public unsafe class SaUploadDictionaryEnum : System.Collections.IEnumerator
 [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 public unsafe virtual bool MoveNext()
 		{
-			return Module.bvs( m_pEnum );
+			return Module.UploadDictionaryEnumMoveNext( m_pEnum );
 		}
 
 		public unsafe virtual void Reset()
 		{
-			Module.bvt( m_pEnum );
+			Module.UploadDictionaryEnumReset( m_pEnum );
 		}
 	}
 }
@@ -477,7 +479,8 @@ public unsafe System.IntPtr get ()
 	}
 
 /// <summary>
-/// Current, MoveNext and Reset forward m_pEnum to bde, bdf and bdg.
+/// Current, MoveNext and Reset forward m_pEnum to Module.VariantEnumGetCurrent, VariantEnumMoveNext
+/// and VariantEnumReset.
 /// </summary>
 public unsafe class SaVariantEnum : System.Collections.IEnumerator
 	{
@@ -493,7 +496,7 @@ public unsafe class SaVariantEnum : System.Collections.IEnumerator
 		// ----------------------------------------
 		public unsafe virtual Object Current
 		{
-			get { return Module.bde( m_pEnum ); }
+			get { return Module.VariantEnumGetCurrent( m_pEnum ); }
 		}
 
 
@@ -503,12 +506,12 @@ public unsafe class SaVariantEnum : System.Collections.IEnumerator
 		[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 public unsafe virtual bool MoveNext()
 		{
-			return Module.bdf( m_pEnum );
+			return Module.VariantEnumMoveNext( m_pEnum );
 		}
 
 public unsafe virtual void Reset()
 		{
-			Module.bdg( m_pEnum );
+			Module.VariantEnumReset( m_pEnum );
 		}
 	}
 }
