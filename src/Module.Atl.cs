@@ -449,8 +449,7 @@ public static unsafe ISaAspServer* AspServerInterfaceConstruct( ISaAspServer * h
 		// Bit 0 of p decides whether the memory is freed as well. brx runs either way.
 		if((p & 1U) != 0U)
 			delete( (void*)h );
-		ATL.jj* s = h;
-		return (void*)s;
+		return (void*)h;
 	}
 
 	public static unsafe void* AspServerAggObjectDelete( ATL.jk * h, uint p )
@@ -458,8 +457,7 @@ public static unsafe ISaAspServer* AspServerInterfaceConstruct( ISaAspServer * h
 		bsd( h );
 		if((p & 1U) != 0U)
 			delete( (void*)h );
-		ATL.jk* s = h;
-		return (void*)s;
+		return (void*)h;
 	}
 
 	public static unsafe uint AspServerObjectAddRef( ATL.jj * h )

@@ -35,8 +35,7 @@ internal partial class Module
   public unsafe static int bct(ATL.CComCriticalSection* h)
   {
     DeleteCriticalSection((_RTL_CRITICAL_SECTION*) h);
-    int num = 0;
-    return num;
+    return 0;
   }
 
   [SpecialName]
@@ -65,8 +64,7 @@ internal partial class Module
     Module.UploadDictionaryDestroy(h);
     if (((int) p & 1) != 0)
       delete((void*) h);
-    SaUploadDictionaryShim* uploadDictionaryShimPtr = h;
-    return (void*) uploadDictionaryShimPtr;
+    return (void*) h;
   }
 
   public unsafe static void bdb(ATL.fh* h) => Module.bea((ATL.fk*) h);
@@ -76,8 +74,7 @@ internal partial class Module
     Module.UploadDictionaryEnumDestroy(h);
     if (((int) p & 1) != 0)
       delete((void*) h);
-    SaUploadDictionaryEnumShim* dictionaryEnumShimPtr = h;
-    return (void*) dictionaryEnumShimPtr;
+    return (void*) h;
   }
 
   /// <summary>
@@ -88,8 +85,7 @@ internal partial class Module
   {
     IntPtr pVar;
     pVar = new IntPtr((void*) ((IntPtr) h + 8));
-    object varEnum = Marshal.GetObjectForNativeVariant(pVar);
-    return varEnum;
+    return Marshal.GetObjectForNativeVariant(pVar);
   }
 
   [SpecialName]
@@ -135,8 +131,7 @@ internal partial class Module
     Module.MultiSelectDestroy(h);
     if (((int) p & 1) != 0)
       delete((void*) h);
-    SaMultiSelectCollectionShim* selectCollectionShimPtr = h;
-    return (void*) selectCollectionShimPtr;
+    return (void*) h;
   }
 
   [SpecialName]
@@ -148,8 +143,7 @@ internal partial class Module
 
   public unsafe static IEnumVARIANT* bdz(ATL.fh* h, IEnumVARIANT* lp)
   {
-    IEnumVARIANT* pUnkNew = (IEnumVARIANT*) Module.aye((IUnknown**) h, (IUnknown*) lp);
-    return pUnkNew;
+    return (IEnumVARIANT*) Module.aye((IUnknown**) h, (IUnknown*) lp);
   }
 
   public unsafe static IEnumVARIANT* beb(ATL.fk* h) => *(IEnumVARIANT**) h;
@@ -167,8 +161,7 @@ internal partial class Module
 
   public unsafe static ISAMultiSelectCollection* beg(ATL.fj* h, ISAMultiSelectCollection* lp)
   {
-    ISAMultiSelectCollection* pUnkNew = (ISAMultiSelectCollection*) Module.aye((IUnknown**) h, (IUnknown*) lp);
-    return pUnkNew;
+    return (ISAMultiSelectCollection*) Module.aye((IUnknown**) h, (IUnknown*) lp);
   }
 
   public unsafe static ISAMultiSelectCollection* bei(ATL.fl* h) => *(ISAMultiSelectCollection**) h;
@@ -195,8 +188,7 @@ internal partial class Module
 
   public unsafe static int bbj(ATL.CComBSTR* h, ATL.CComBSTR* bstrSrc)
   {
-    int num = Module.bep(h, *(int*) bstrSrc);
-    return num;
+    return Module.bep(h, *(int*) bstrSrc);
   }
 
   /// <summary>
@@ -210,8 +202,7 @@ internal partial class Module
     *(int*) h = A2WBSTR(pSrc, -1);
     if (*(int*) h == 0 && pSrc != null)
       Module.avt(-2147024882);
-    ATL.CComBSTR* ccbstrPtr = h;
-    return ccbstrPtr;
+    return h;
   }
 
   /// <summary>
@@ -255,8 +246,7 @@ internal partial class Module
     {
       num1 = -2147467259;
     }
-    int num = num1;
-    return num;
+    return num1;
   }
 
   public unsafe static void bey(ATL.fr* h) => Module.bhv((ATL.gx*) h);
@@ -273,9 +263,7 @@ internal partial class Module
   /// </summary>
   public unsafe static void TransferBlobColumn(FileUpShim* h, IDataReader pReader, int nBlobColumn, int nBufferSize, HttpContext pHttpCtxt)
   {
-    byte[] numArray = new byte[nBufferSize];
-    numArray.Initialize();
-    byte[] Buffer = numArray;
+    byte[] Buffer = new byte[nBufferSize];
     while (pReader.Read())
     {
       int num1 = 0;
@@ -284,10 +272,10 @@ internal partial class Module
       {
         // Only the first num2 bytes are ever written, so bytes left over from an earlier chunk
         // never reach the client.
-        Array.Clear((Array) Buffer, 0, Buffer.Length);
+        Array.Clear(Buffer, 0, Buffer.Length);
         // GetBytes returns how many bytes it actually copied. A count below nBufferSize marks the
         // end of the column's data and ends the inner loop.
-        num2 = (int) pReader.GetBytes(nBlobColumn, (long) num1, Buffer, 0, nBufferSize);
+        num2 = (int) pReader.GetBytes(nBlobColumn, num1, Buffer, 0, nBufferSize);
         if (num2 > 0)
           pHttpCtxt.Response.OutputStream.Write(Buffer, 0, num2);
         // The offset always moves by a full buffer, which is correct because only a full read
@@ -305,20 +293,17 @@ internal partial class Module
     Module.FileUpDestroy(h);
     if (((int) p & 1) != 0)
       delete((void*) h);
-    FileUpShim* fileUpShimPtr = h;
-    return (void*) fileUpShimPtr;
+    return (void*) h;
   }
 
   public unsafe static uint bhp(ATL.ce* h)
   {
-    uint num = Module.bip((int*) h);
-    return num;
+    return Module.bip((int*) h);
   }
 
   public unsafe static uint bhq(ATL.ce* h)
   {
-    uint num = Module.bio((int*) h);
-    return num;
+    return Module.bio((int*) h);
   }
 
   public unsafe static ITypeInfo2* bhr(ATL.gw* h) => *(ITypeInfo2**) h;
@@ -341,8 +326,7 @@ internal partial class Module
 
   public unsafe static ISAUploadDictionary* bhu(ATL.fr* h, ISAUploadDictionary* lp)
   {
-    ISAUploadDictionary* pUnkNew = (ISAUploadDictionary*) Module.aye((IUnknown**) h, (IUnknown*) lp);
-    return pUnkNew;
+    return (ISAUploadDictionary*) Module.aye((IUnknown**) h, (IUnknown*) lp);
   }
 
   public unsafe static ISAUploadDictionary* bhw(ATL.gx* h) => *(ISAUploadDictionary**) h;
@@ -353,8 +337,7 @@ internal partial class Module
 
   public unsafe static uint bia(ATL.gy* h)
   {
-    uint num = Module.bhp((ATL.ce*) ((IntPtr) h + 12));
-    return num;
+    return Module.bhp((ATL.ce*) ((IntPtr) h + 12));
   }
 
   /// <summary>
@@ -363,19 +346,15 @@ internal partial class Module
   /// </summary>
   public unsafe static uint bib(ATL.gy* h)
   {
-    ATL.gy* ptr = h;
     uint num = Module.bhq((ATL.ce*) ((IntPtr) h + 12));
-    if (num == 0U)
-    {
-      void* v = ptr == null ? (void*) 0 : Module.bid(ptr, 1U);
-    }
+    if (num == 0U && h != null)
+      Module.bid(h, 1U);
     return num;
   }
 
   public unsafe static int bic(ATL.gy* h, _GUID* iid, void** ppvObject)
   {
-    int num = Module.cql((CUplDictionary*) h, iid, ppvObject);
-    return num;
+    return Module.cql((CUplDictionary*) h, iid, ppvObject);
   }
 
   public unsafe static void* bid(ATL.gy* h, uint p)
@@ -383,8 +362,7 @@ internal partial class Module
     Module.bif(h);
     if (((int) p & 1) != 0)
       delete((void*) h);
-    ATL.gy* dictionaryPtr = h;
-    return (void*) dictionaryPtr;
+    return (void*) h;
   }
 
   [SpecialName]
@@ -406,8 +384,7 @@ internal partial class Module
     Module.ayd(h);
     if (((int) p & 1) != 0)
       delete((void*) h);
-    ATL.CComBSTR* ccbstrPtr = h;
-    return (void*) ccbstrPtr;
+    return (void*) h;
   }
 
   public unsafe static void delete(void* __unnamed000, void* __unnamed001)
@@ -425,14 +402,12 @@ internal partial class Module
 
   public unsafe static uint bio(int* p)
   {
-    int num = InterlockedDecrement(p);
-    return (uint) num;
+    return (uint) InterlockedDecrement(p);
   }
 
   public unsafe static uint bip(int* p)
   {
-    int num = InterlockedIncrement(p);
-    return (uint) num;
+    return (uint) InterlockedIncrement(p);
   }
 
   public unsafe static ATL.ie* bir(ATL.ig* h) => *(ATL.ie**) h;
@@ -486,8 +461,7 @@ internal partial class Module
   public unsafe static uint bja(_bstr_t.Data_t* h)
   {
     InterlockedIncrement((int*) ((IntPtr) h + 8));
-    int num = *(int*) ((IntPtr) h + 8);
-    return (uint) num;
+    return (uint) *(int*) ((IntPtr) h + 8);
   }
 
   [SpecialName]
@@ -511,8 +485,7 @@ internal partial class Module
   {
     ITypeInfo* typeInfo = *(ITypeInfo**) h;
     *(int*) h = 0;
-    ITypeInfo* itypeInfoPtr = typeInfo;
-    return itypeInfoPtr;
+    return typeInfo;
   }
 
   public unsafe static ITypeInfo* bjf(ATL.bu* h) => *(ITypeInfo**) h;
@@ -643,14 +616,12 @@ internal partial class Module
 
   public unsafe static IUnknown* bjy(CSaAspResponse* h)
   {
-    IUnknown* iunknownPtr = Module.bjx(h);
-    return iunknownPtr;
+    return Module.bjx(h);
   }
 
   public unsafe static int bjz(CSaAspResponse* h, _GUID* iid, void** ppvObject)
   {
-    int num = Module.ayl((void*) h, Module.bka(), iid, ppvObject);
-    return num;
+    return Module.ayl((void*) h, Module.bka(), iid, ppvObject);
   }
 
   public unsafe static void bkb(CSaAspResponse* h) => Module.bhp((ATL.ce*) ((IntPtr) h + 8));
@@ -659,8 +630,7 @@ internal partial class Module
 
   public unsafe static IUnknown* bkd(CSaAspResponse* h)
   {
-    IUnknown* iunknownPtr = Module.bjy(h);
-    return iunknownPtr;
+    return Module.bjy(h);
   }
 
   public unsafe static void bkf(CSaAspResponse* h) => Module.bkn((ATL.bl*) ((IntPtr) h + 36));
@@ -681,26 +651,22 @@ internal partial class Module
 
   public unsafe static int bkj(CSaAspResponse* h, ushort* HeaderName, ushort* HeaderValue)
   {
-    int num = 0;
-    return num;
+    return 0;
   }
 
   public unsafe static int bkk(CSaAspResponse* h, short* bIsClientConnected)
   {
-    int num = 0;
-    return num;
+    return 0;
   }
 
   public unsafe static int bkl(CSaAspResponse* h, ushort** pVal)
   {
-    int num = 0;
-    return num;
+    return 0;
   }
 
   public unsafe static int bkm(CSaAspResponse* h, ushort* newVal)
   {
-    int num = 0;
-    return num;
+    return 0;
   }
 
   public unsafe static sbyte* bko() => (sbyte*) 0;
@@ -711,8 +677,7 @@ internal partial class Module
   public unsafe static int bkp(ATL.il* h, uint* pctinfo)
   {
     *(int*) pctinfo = 1;
-    int num = 0;
-    return num;
+    return 0;
   }
 
   public unsafe static int bku(void* pv, _GUID* riid, void** ppv) => pv == null ? Module.blb(0, riid, ppv) : Module.blc(pv, riid, ppv);
@@ -722,14 +687,12 @@ internal partial class Module
     Module.bkx(h);
     if (((int) p & 1) != 0)
       delete((void*) h);
-    ATL.im* classFactoryPtr = h;
-    return (void*) classFactoryPtr;
+    return (void*) h;
   }
 
   public unsafe static int bla(ATL.im* h, _GUID* iid, void** ppvObject)
   {
-    int num = Module.bmq((ATL.CComClassFactory*) h, iid, ppvObject);
-    return num;
+    return Module.bmq((ATL.CComClassFactory*) h, iid, ppvObject);
   }
 
   public unsafe static void ble(ATL.CComClassFactory* h) => Module.ayp((ATL.ce*) (h == null ? (IntPtr) 0 : (IntPtr) h + 4));
@@ -739,8 +702,7 @@ internal partial class Module
     Module.bli(h);
     if (((int) p & 1) != 0)
       delete((void*) h);
-    ATL.io* ioPtr = h;
-    return (void*) ioPtr;
+    return (void*) h;
   }
 
   public unsafe static void* blg(ATL.ip* h, uint p)
@@ -748,14 +710,12 @@ internal partial class Module
     Module.blo(h);
     if (((int) p & 1) != 0)
       delete((void*) h);
-    ATL.ip* ipPtr = h;
-    return (void*) ipPtr;
+    return (void*) h;
   }
 
   public unsafe static uint blj(ATL.io* h)
   {
-    uint num = Module.bhp((ATL.ce*) ((IntPtr) h + 8));
-    return num;
+    return Module.bhp((ATL.ce*) ((IntPtr) h + 8));
   }
 
   /// <summary>
@@ -763,32 +723,26 @@ internal partial class Module
   /// </summary>
   public unsafe static uint blk(ATL.io* h)
   {
-    ATL.io* ptr = h;
     uint num = Module.bhq((ATL.ce*) ((IntPtr) h + 8));
-    if (num == 0U)
-    {
-      void* v = ptr == null ? (void*) 0 : Module.blf(ptr, 1U);
-    }
+    if (num == 0U && h != null)
+      Module.blf(h, 1U);
     return num;
   }
 
   public unsafe static int bll(ATL.io* h, _GUID* iid, void** ppvObject)
   {
-    int num = Module.bjz((CSaAspResponse*) h, iid, ppvObject);
-    return num;
+    return Module.bjz((CSaAspResponse*) h, iid, ppvObject);
   }
 
   public unsafe static int bln(ATL.ip* h)
   {
     Module.axg((ATL.CComObjectRootBase*) ((IntPtr) h + 4));
-    int num = Module.bke((CSaAspResponse*) ((IntPtr) h + 12));
-    return num;
+    return Module.bke((CSaAspResponse*) ((IntPtr) h + 12));
   }
 
   public unsafe static uint blp(ATL.ip* h)
   {
-    uint num = Module.bma((ATL.ir*) ((IntPtr) h + 4));
-    return num;
+    return Module.bma((ATL.ir*) ((IntPtr) h + 4));
   }
 
   /// <summary>
@@ -796,31 +750,25 @@ internal partial class Module
   /// </summary>
   public unsafe static uint blq(ATL.ip* h)
   {
-    ATL.ip* ptr = h;
     uint num = Module.bmb((ATL.ir*) ((IntPtr) h + 4));
-    if (num == 0U)
-    {
-      void* v = ptr == null ? (void*) 0 : Module.blg(ptr, 1U);
-    }
+    if (num == 0U && h != null)
+      Module.blg(h, 1U);
     return num;
   }
 
   public unsafe static uint bls(ATL.iq* h)
   {
-    uint num = Module.bmp((ATL.CComObjectRootBase*) ((IntPtr) h + 8));
-    return num;
+    return Module.bmp((ATL.CComObjectRootBase*) ((IntPtr) h + 8));
   }
 
   public unsafe static uint blt(ATL.iq* h)
   {
-    uint num = Module.bmo((ATL.CComObjectRootBase*) ((IntPtr) h + 8));
-    return num;
+    return Module.bmo((ATL.CComObjectRootBase*) ((IntPtr) h + 8));
   }
 
   public unsafe static int blu(ATL.iq* h, _GUID* iid, void** ppvObject)
   {
-    int num = Module.bmn((ATL.CComObjectRootBase*) ((IntPtr) h + 8), iid, ppvObject);
-    return num;
+    return Module.bmn((ATL.CComObjectRootBase*) ((IntPtr) h + 8), iid, ppvObject);
   }
 
   public unsafe static IUnknown* blv(ATL.iq* h) => *(IUnknown**) ((IntPtr) h + 8);
@@ -842,32 +790,27 @@ internal partial class Module
 
   public unsafe static uint bma(ATL.ir* h)
   {
-    uint num = Module.bmm((int*) h);
-    return num;
+    return Module.bmm((int*) h);
   }
 
   public unsafe static uint bmb(ATL.ir* h)
   {
-    uint num = Module.bml((int*) h);
-    return num;
+    return Module.bml((int*) h);
   }
 
   public unsafe static uint bml(int* p)
   {
-    int num = InterlockedDecrement(p);
-    return (uint) num;
+    return (uint) InterlockedDecrement(p);
   }
 
   public unsafe static uint bmm(int* p)
   {
-    int num = InterlockedIncrement(p);
-    return (uint) num;
+    return (uint) InterlockedIncrement(p);
   }
 
   public unsafe static int bmq(ATL.CComClassFactory* h, _GUID* iid, void** ppvObject)
   {
-    int num = Module.ayl((void*) h, Module.bmr(), iid, ppvObject);
-    return num;
+    return Module.ayl((void*) h, Module.bmr(), iid, ppvObject);
   }
 
   public unsafe static void bms(ATL.CComClassFactory* h, void* pv) => *(int*) ((IntPtr) h + 32) = (int) pv;
@@ -916,8 +859,7 @@ internal partial class Module
     int bRegister,
     ATL._ATL_REGMAP_ENTRY* pMapEntries)
   {
-    int num = Module.bng((ATL.CAtlModule*) h, nResID, bRegister, pMapEntries);
-    return num;
+    return Module.bng((ATL.CAtlModule*) h, nResID, bRegister, pMapEntries);
   }
 
   [SpecialName]
@@ -931,7 +873,7 @@ internal partial class Module
   /// QueryInterface always fails, and AddRef and Release return fixed values. This object's
   /// lifetime is not governed by a reference count.
   /// </summary>
-  public unsafe static int bnj(ATL.CRegObject* h, _GUID* __unnamed000, void** __unnamed001) => -2147467263;
+  public unsafe static int bnj(ATL.CRegObject* h, _GUID* __unnamed000, void** __unnamed001) => E_NOTIMPL;
 
   public unsafe static uint bnk(ATL.CRegObject* h) => 1;
 
@@ -965,8 +907,7 @@ internal partial class Module
       ++num1;
     }
     Module.bns((ATL.iw*) h);
-    int num2 = 0;
-    return num2;
+    return 0;
   }
 
   public unsafe static int bnp(ATL.iw* h) => *(int*) ((IntPtr) h + 8);
@@ -1097,7 +1038,6 @@ internal partial class Module
 
   public unsafe static sbyte* bom(ATL.iz* h, uint nElements)
   {
-    sbyte* numPtr = Module.bon(h, nElements);
-    return numPtr;
+    return Module.bon(h, nElements);
   }
 }
