@@ -8,7 +8,7 @@ using RalraRa.Net;
 
 internal partial class Module
 {
-	static unsafe Part P(SaFileShim* h) => (Part)Target(h);
+	static unsafe Part PartOf(SaFileShim* h) => (Part)Target(h);
 
 	static string UploadPath(Upload u) => u.Path ?? u.Context.Request.PhysicalApplicationPath;
 
@@ -55,66 +55,66 @@ internal partial class Module
 		SaveTo(p, f, false);
 	}
 
-	public static unsafe string GetName(SaFileShim* h) => P(h).SaveName ?? GetShortFilename(h);
+	public static unsafe string GetName(SaFileShim* h) => PartOf(h).SaveName ?? GetShortFilename(h);
 
-	public static unsafe void SetName(SaFileShim* h, string v) => P(h).SaveName = v;
+	public static unsafe void SetName(SaFileShim* h, string v) => PartOf(h).SaveName = v;
 
-	public static unsafe void Create(SaFileShim* h, string Name) => SaveTo(P(h), Name, true);
+	public static unsafe void Create(SaFileShim* h, string Name) => SaveTo(PartOf(h), Name, true);
 
 	public static unsafe string CreateTemp(SaFileShim* h)
 	{
 		string f = Path.GetTempFileName();
-		WriteTo(P(h), f, FileMode.Create);
+		WriteTo(PartOf(h), f, FileMode.Create);
 		return f;
 	}
 
-	public static unsafe string GetPath(SaFileShim* h) => PathOf(P(h));
+	public static unsafe string GetPath(SaFileShim* h) => PathOf(PartOf(h));
 
-	public static unsafe void SetPath(SaFileShim* h, string v) => P(h).Path = v;
+	public static unsafe void SetPath(SaFileShim* h, string v) => PartOf(h).Path = v;
 
-	public static unsafe void SaveAs(SaFileShim* h, string inFilename) => SaveTo(P(h), inFilename, false);
+	public static unsafe void SaveAs(SaFileShim* h, string inFilename) => SaveTo(PartOf(h), inFilename, false);
 
-	public static unsafe ulong GetMaxBytes(SaFileShim* h) => P(h).MaxBytes;
+	public static unsafe ulong GetMaxBytes(SaFileShim* h) => PartOf(h).MaxBytes;
 
-	public static unsafe void SetMaxBytes(SaFileShim* h, ulong v) => P(h).MaxBytes = v;
+	public static unsafe void SetMaxBytes(SaFileShim* h, ulong v) => PartOf(h).MaxBytes = v;
 
-	public static unsafe ulong GetTotalBytes(SaFileShim* h) => (ulong)P(h).Length;
+	public static unsafe ulong GetTotalBytes(SaFileShim* h) => (ulong)PartOf(h).Length;
 
 	public static unsafe string GetChecksum(SaFileShim* h)
 	{
 		using (MD5 md5 = MD5.Create())
-			return BitConverter.ToString(md5.ComputeHash(Bytes(P(h)))).Replace("-", "");
+			return BitConverter.ToString(md5.ComputeHash(Bytes(PartOf(h)))).Replace("-", "");
 	}
 
-	public static unsafe string GetContentDisposition(SaFileShim* h) => P(h).ContentDisposition;
+	public static unsafe string GetContentDisposition(SaFileShim* h) => PartOf(h).ContentDisposition;
 
-	public static unsafe string GetUserFilename(SaFileShim* h) => P(h).FileName ?? "";
+	public static unsafe string GetUserFilename(SaFileShim* h) => PartOf(h).FileName ?? "";
 
-	public static unsafe string GetContentTransferEncoding(SaFileShim* h) => P(h).ContentTransferEncoding;
+	public static unsafe string GetContentTransferEncoding(SaFileShim* h) => PartOf(h).ContentTransferEncoding;
 
-	public static unsafe string GetContentType(SaFileShim* h) => P(h).ContentType;
+	public static unsafe string GetContentType(SaFileShim* h) => PartOf(h).ContentType;
 
-	public static unsafe string GetMimeVersion(SaFileShim* h) => P(h).MimeVersion;
+	public static unsafe string GetMimeVersion(SaFileShim* h) => PartOf(h).MimeVersion;
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	public static unsafe bool GetIsEmpty(SaFileShim* h) => P(h).Length == 0;
+	public static unsafe bool GetIsEmpty(SaFileShim* h) => PartOf(h).Length == 0;
 
-	public static unsafe void Delete(SaFileShim* h) => File.Delete(P(h).ServerName);
+	public static unsafe void Delete(SaFileShim* h) => File.Delete(PartOf(h).ServerName);
 
-	public static unsafe void Delete(SaFileShim* h, object varFilename) => File.Delete(Path.Combine(PathOf(P(h)), Convert.ToString(varFilename)));
+	public static unsafe void Delete(SaFileShim* h, object varFilename) => File.Delete(Path.Combine(PathOf(PartOf(h)), Convert.ToString(varFilename)));
 
-	public static unsafe string GetServerName(SaFileShim* h) => P(h).ServerName;
+	public static unsafe string GetServerName(SaFileShim* h) => PartOf(h).ServerName;
 
 	public static unsafe saIsAObjectType GetIsA(SaFileShim* h) => saIsAObjectType.SAFileTX;
 
-	public static unsafe void SaveInVirtual(SaFileShim* h, string inFilename) => SaveInVirtual(P(h), inFilename);
+	public static unsafe void SaveInVirtual(SaFileShim* h, string inFilename) => SaveInVirtual(PartOf(h), inFilename);
 
-	public static unsafe void Save(SaFileShim* h) => SaveTo(P(h), GetName(h), false);
+	public static unsafe void Save(SaFileShim* h) => SaveTo(PartOf(h), GetName(h), false);
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	public static unsafe bool GetPreserveMacBinary(SaFileShim* h) => P(h).PreserveMacBinary ?? P(h).Upload.PreserveMacBinary;
+	public static unsafe bool GetPreserveMacBinary(SaFileShim* h) => PartOf(h).PreserveMacBinary ?? PartOf(h).Upload.PreserveMacBinary;
 
-	public static unsafe void SetPreserveMacBinary(SaFileShim* h, [MarshalAs(UnmanagedType.U1)] bool v) => P(h).PreserveMacBinary = v;
+	public static unsafe void SetPreserveMacBinary(SaFileShim* h, [MarshalAs(UnmanagedType.U1)] bool v) => PartOf(h).PreserveMacBinary = v;
 
 	// What follows the last \, / or : of the filename the client sent.
 	public static unsafe string GetShortFilename(SaFileShim* h)
@@ -149,25 +149,25 @@ internal partial class Module
 
 	public static unsafe void SaveInVirtual(FileUpShim* h, string inFilename) => First(h).SaveInVirtual(inFilename);
 
-	public static unsafe void Delete(FileUpShim* h, object Filename) => File.Delete(Path.Combine(UploadPath(Up(h)), Convert.ToString(Filename)));
+	public static unsafe void Delete(FileUpShim* h, object Filename) => File.Delete(Path.Combine(UploadPath(UploadOf(h)), Convert.ToString(Filename)));
 
-	public static unsafe string GetPath(FileUpShim* h) => UploadPath(Up(h));
+	public static unsafe string GetPath(FileUpShim* h) => UploadPath(UploadOf(h));
 
-	public static unsafe void SetPath(FileUpShim* h, string v) => Up(h).Path = v;
+	public static unsafe void SetPath(FileUpShim* h, string v) => UploadOf(h).Path = v;
 
-	public static unsafe bool GetOverWriteFiles(FileUpShim* h) => Up(h).OverWriteFiles;
+	public static unsafe bool GetOverWriteFiles(FileUpShim* h) => UploadOf(h).OverWriteFiles;
 
-	public static unsafe void SetOverWriteFiles(FileUpShim* h, bool v) => Up(h).OverWriteFiles = v;
+	public static unsafe void SetOverWriteFiles(FileUpShim* h, bool v) => UploadOf(h).OverWriteFiles = v;
 
-	public static unsafe bool GetCreateNewFile(FileUpShim* h) => Up(h).CreateNewFile;
+	public static unsafe bool GetCreateNewFile(FileUpShim* h) => UploadOf(h).CreateNewFile;
 
-	public static unsafe void SetCreateNewFile(FileUpShim* h, bool v) => Up(h).CreateNewFile = v;
+	public static unsafe void SetCreateNewFile(FileUpShim* h, bool v) => UploadOf(h).CreateNewFile = v;
 
-	public static unsafe bool GetUseDateLastModified(FileUpShim* h) => Up(h).UseDateLastModified;
+	public static unsafe bool GetUseDateLastModified(FileUpShim* h) => UploadOf(h).UseDateLastModified;
 
-	public static unsafe void SetUseDateLastModified(FileUpShim* h, bool v) => Up(h).UseDateLastModified = v;
+	public static unsafe void SetUseDateLastModified(FileUpShim* h, bool v) => UploadOf(h).UseDateLastModified = v;
 
-	public static unsafe bool GetPreserveMacBinary(FileUpShim* h) => Up(h).PreserveMacBinary;
+	public static unsafe bool GetPreserveMacBinary(FileUpShim* h) => UploadOf(h).PreserveMacBinary;
 
-	public static unsafe void SetPreserveMacBinary(FileUpShim* h, bool v) => Up(h).PreserveMacBinary = v;
+	public static unsafe void SetPreserveMacBinary(FileUpShim* h, bool v) => UploadOf(h).PreserveMacBinary = v;
 }

@@ -19,7 +19,7 @@ internal partial class Module
 		return Contents(u, Range(u.Body, 0, u.Body.Length), Type);
 	}
 
-	public static unsafe object GetUploadContents(SaFileShim* h, saUploadContentsType Type) => Contents(P(h).Upload, Bytes(P(h)), Type);
+	public static unsafe object GetUploadContents(SaFileShim* h, saUploadContentsType Type) => Contents(PartOf(h).Upload, Bytes(PartOf(h)), Type);
 
 	// Writes the whole request body, as for a plain POST or PUT of a file.
 	public static unsafe void SaveBinaryAs(FileUpShim* h, string inFilename)
@@ -36,7 +36,7 @@ internal partial class Module
 	// set ContentType; a part of the file goes as 206 Partial Content when SendRangeHeader.
 	public static unsafe void TransferFile(FileUpShim* h, HttpContext pHttpCtxt, string inFilename, double StartPoint, double EndPoint, bool SendRangeHeader)
 	{
-		Upload u = Up(h);
+		Upload u = UploadOf(h);
 		using (FileStream fs = new FileStream(Path.Combine(UploadPath(u), inFilename), FileMode.Open, FileAccess.Read, FileShare.Read))
 		{
 			long total = fs.Length, a = StartPoint < 0 ? 0 : (long)StartPoint, b = EndPoint < 0 ? total - 1 : Math.Min((long)EndPoint, total - 1);
@@ -63,14 +63,14 @@ internal partial class Module
 
 	public static unsafe void SaveAsBlob(FileUpShim* h, object pVal) => First(h).SaveAsBlob(pVal);
 
-	public static unsafe object SaveAsBlob(SaFileShim* h) => Bytes(P(h));
+	public static unsafe object SaveAsBlob(SaFileShim* h) => Bytes(PartOf(h));
 
 	// pVal is an IDataParameter of any provider.
 	public static unsafe void SaveAsBlob(SaFileShim* h, object pVal)
 	{
 		IDataParameter d = (IDataParameter)pVal;
 		d.DbType = DbType.Binary;
-		d.Value = Bytes(P(h));
+		d.Value = Bytes(PartOf(h));
 	}
 
 	// OutParam is the command's to fill; the caller reads it afterwards.

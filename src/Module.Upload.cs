@@ -22,7 +22,7 @@ internal partial class Module
 	// Frees every shim the upload handed out, its body and temporary file, then its own handle.
 	public static unsafe void FileUpDestroy(FileUpShim* h)
 	{
-		Upload u = Up(h);
+		Upload u = UploadOf(h);
 		for (int i = u.Frees.Count - 1; i >= 0; i--)
 			u.Frees[i]();
 		u.Body?.Dispose();
@@ -31,12 +31,12 @@ internal partial class Module
 		FreeHandle(h);
 	}
 
-	static unsafe Upload Up(FileUpShim* h) => (Upload)Target(h);
+	static unsafe Upload UploadOf(FileUpShim* h) => (Upload)Target(h);
 
 	// The upload, its body read the first time a member needs it.
 	static unsafe Upload Loaded(FileUpShim* h)
 	{
-		Upload u = Up(h);
+		Upload u = UploadOf(h);
 		if (!u.Read)
 			ReadBody(u, true);
 		return u;
@@ -191,7 +191,7 @@ internal partial class Module
 
 	static byte[] Bytes(Part p) => Range(p.Upload.Body, p.Offset, p.Length);
 
-	public static unsafe void Flush(FileUpShim* h) => ReadBody(Up(h), false);
+	public static unsafe void Flush(FileUpShim* h) => ReadBody(UploadOf(h), false);
 
 	public static unsafe SaUploadDictionary GetForm(FileUpShim* h)
 	{
@@ -221,9 +221,9 @@ internal partial class Module
 
 	public static unsafe string GetContentTransferEncoding(FileUpShim* h) => First(h)?.ContentTransferEncoding ?? "";
 
-	public static unsafe string GetContentType(FileUpShim* h) => Up(h).ContentType ?? First(h)?.ContentType ?? "";
+	public static unsafe string GetContentType(FileUpShim* h) => UploadOf(h).ContentType ?? First(h)?.ContentType ?? "";
 
-	public static unsafe void SetContentType(FileUpShim* h, string v) => Up(h).ContentType = v;
+	public static unsafe void SetContentType(FileUpShim* h, string v) => UploadOf(h).ContentType = v;
 
 	public static unsafe string GetMimeVersion(FileUpShim* h) => First(h)?.MimeVersion ?? "";
 
@@ -233,43 +233,43 @@ internal partial class Module
 
 	public static unsafe string GetShortFilename(FileUpShim* h) => First(h)?.ShortFilename ?? "";
 
-	public static unsafe ulong GetTotalBytes(FileUpShim* h) => (ulong)TotalBytes(Up(h));
+	public static unsafe ulong GetTotalBytes(FileUpShim* h) => (ulong)TotalBytes(UploadOf(h));
 
 	public static unsafe string GetVersion(FileUpShim* h) => typeof(FileUp).Assembly.GetName().Version.ToString();
 
-	public static unsafe int GetCodePage(FileUpShim* h) => Up(h).CodePage;
+	public static unsafe int GetCodePage(FileUpShim* h) => UploadOf(h).CodePage;
 
-	public static unsafe void SetCodePage(FileUpShim* h, int v) => Up(h).CodePage = v;
+	public static unsafe void SetCodePage(FileUpShim* h, int v) => UploadOf(h).CodePage = v;
 
-	public static unsafe bool GetUseMemory(FileUpShim* h) => Up(h).UseMemory;
+	public static unsafe bool GetUseMemory(FileUpShim* h) => UploadOf(h).UseMemory;
 
-	public static unsafe void SetUseMemory(FileUpShim* h, bool v) => Up(h).UseMemory = v;
+	public static unsafe void SetUseMemory(FileUpShim* h, bool v) => UploadOf(h).UseMemory = v;
 
-	public static unsafe int GetBufferSize(FileUpShim* h) => Up(h).BufferSize;
+	public static unsafe int GetBufferSize(FileUpShim* h) => UploadOf(h).BufferSize;
 
-	public static unsafe void SetBufferSize(FileUpShim* h, int v) => Up(h).BufferSize = v;
+	public static unsafe void SetBufferSize(FileUpShim* h, int v) => UploadOf(h).BufferSize = v;
 
-	public static unsafe bool GetUseIE5Fix(FileUpShim* h) => Up(h).UseIE5Fix;
+	public static unsafe bool GetUseIE5Fix(FileUpShim* h) => UploadOf(h).UseIE5Fix;
 
-	public static unsafe void SetUseIE5Fix(FileUpShim* h, bool v) => Up(h).UseIE5Fix = v;
+	public static unsafe void SetUseIE5Fix(FileUpShim* h, bool v) => UploadOf(h).UseIE5Fix = v;
 
-	public static unsafe ulong GetMaxBytes(FileUpShim* h) => Up(h).MaxBytes;
+	public static unsafe ulong GetMaxBytes(FileUpShim* h) => UploadOf(h).MaxBytes;
 
-	public static unsafe void SetMaxBytes(FileUpShim* h, ulong v) => Up(h).MaxBytes = v;
+	public static unsafe void SetMaxBytes(FileUpShim* h, ulong v) => UploadOf(h).MaxBytes = v;
 
-	public static unsafe ulong GetMaxBytesToCancel(FileUpShim* h) => Up(h).MaxBytesToCancel;
+	public static unsafe ulong GetMaxBytesToCancel(FileUpShim* h) => UploadOf(h).MaxBytesToCancel;
 
-	public static unsafe void SetMaxBytesToCancel(FileUpShim* h, ulong v) => Up(h).MaxBytesToCancel = v;
+	public static unsafe void SetMaxBytesToCancel(FileUpShim* h, ulong v) => UploadOf(h).MaxBytesToCancel = v;
 
-	public static unsafe int GetPerConnectionBandwidthLimit(FileUpShim* h) => Up(h).PerConnectionBandwidthLimit;
+	public static unsafe int GetPerConnectionBandwidthLimit(FileUpShim* h) => UploadOf(h).PerConnectionBandwidthLimit;
 
-	public static unsafe void SetPerConnectionBandwidthLimit(FileUpShim* h, int v) => Up(h).PerConnectionBandwidthLimit = v;
+	public static unsafe void SetPerConnectionBandwidthLimit(FileUpShim* h, int v) => UploadOf(h).PerConnectionBandwidthLimit = v;
 
-	public static unsafe int GetPerServerBandwidthLimit(FileUpShim* h) => Up(h).PerServerBandwidthLimit;
+	public static unsafe int GetPerServerBandwidthLimit(FileUpShim* h) => UploadOf(h).PerServerBandwidthLimit;
 
-	public static unsafe void SetPerServerBandwidthLimit(FileUpShim* h, int v) => Up(h).PerServerBandwidthLimit = v;
+	public static unsafe void SetPerServerBandwidthLimit(FileUpShim* h, int v) => UploadOf(h).PerServerBandwidthLimit = v;
 
-	public static unsafe int GetProgressID(FileUpShim* h) => Up(h).ProgressID;
+	public static unsafe int GetProgressID(FileUpShim* h) => UploadOf(h).ProgressID;
 
-	public static unsafe void SetProgressID(FileUpShim* h, int v) => Up(h).ProgressID = v;
+	public static unsafe void SetProgressID(FileUpShim* h, int v) => UploadOf(h).ProgressID = v;
 }
